@@ -319,7 +319,11 @@ public class GameController : MonoBehaviour
 
     private void retriveMemory()
     {
-         
+        isOk = new bool[Category1.Length];
+        for (int i = 0; i < isOk.Length; i++)
+        {
+            isOk[i] = PlayerPrefs.GetString(Country + "_" + CategoryID + "_" + i) == "passed";
+        }
     }
 
     private void startCategory(int catID)
