@@ -326,7 +326,7 @@ public class GameController : MonoBehaviour
         }
     }
 
-    private void startCategory(int catID)
+    public void startCategory(int catID)
     {
          CategoryID = catID;
          retriveMemory();

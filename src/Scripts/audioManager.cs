@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class audioManager : MonoBehaviour
+{
+    public AudioSource successAudio;
+
+    public void TourSuccess()
+    {
+        successAudio.Play();
+    }
+}
