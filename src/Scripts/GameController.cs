@@ -104,6 +104,10 @@ public class GameController : MonoBehaviour
 
     private void Start()
     {
+        if (!PlayerPrefs.HasKey(Country + "_money"))
+        {
+            PlayerPrefs.SetInt(Country + "_money", startMoney);
+        }
     }
 
 
@@ -212,6 +216,9 @@ public class GameController : MonoBehaviour
 
         foreach (Transform T1 in outputCanvas)
         {
+            if (T1.gameObject.name == "deleted")
+                continue;
+
             if (T1.gameObject.name[0] == word[index])
             {
                 T1.gameObject.name = "deleted";
