@@ -204,7 +204,7 @@ public class GameController : MonoBehaviour
 
             if (FLAG == index)
             {
-                T1.gameObject.GetComponent<Image>().sprite = alphabet[(int)word[index] - baseLetter];
+                T1.gameObject.GetComponent<Image>().sprite = alphabet[word[index] - baseLetter];
                 T1.gameObject.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
                 T1.gameObject.GetComponent<Button>().enabled = false;
                 break;
@@ -404,7 +404,7 @@ public class GameController : MonoBehaviour
             Transform[] loadedObjects = outputCanvas.gameObject.GetComponentsInChildren<Transform>(true);
             foreach (var temp in loadedObjects)
             {
-                if (!temp.gameObject.active && ((Sprite)button.gameObject.GetComponent<Image>().sprite).name == ((Object)temp).name)
+                if (!temp.gameObject.active && button.gameObject.GetComponent<Image>().sprite.name == temp.name)
                 {
                     temp.gameObject.active = true;
                     button.gameObject.GetComponent<Image>().sprite = letter.GetComponent<Image>().sprite;
@@ -716,7 +716,7 @@ public class GameController : MonoBehaviour
                 else
                 {
                     temp.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
-                    OutpuTword += (char)alpha;
+                    OutpuTword += alpha;
                 }
 
                 string s = string.Empty;
@@ -783,7 +783,7 @@ public class GameController : MonoBehaviour
                 }
                 else
                 {
-                    OutpuTword += (char)alpha;
+                    OutpuTword += alpha;
                     temp.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
                 }
 
@@ -939,7 +939,7 @@ public class GameController : MonoBehaviour
 
                 if (PlayerPrefs.HasKey(Country + "_" + CategoryID + "_" + TourID) && PlayerPrefs.GetString(Country + "_" + CategoryID + "_" + TourID) == "passed")
                 {
-                    lettertemp.gameObject.GetComponent<Image>().sprite = alphabet[(int)word[i] - baseLetter];
+                    lettertemp.gameObject.GetComponent<Image>().sprite = alphabet[word[i] - baseLetter];
                     lettertemp.gameObject.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
                 }
 
@@ -973,7 +973,7 @@ public class GameController : MonoBehaviour
 
                 if (PlayerPrefs.HasKey(Country + "_" + CategoryID + "_" + TourID) && PlayerPrefs.GetString(Country + "_" + CategoryID + "_" + TourID) == "passed")
                 {
-                    lettertemp.gameObject.GetComponent<Image>().sprite = alphabet[(int)word[i] - baseLetter];
+                    lettertemp.gameObject.GetComponent<Image>().sprite = alphabet[word[i] - baseLetter];
                     lettertemp.gameObject.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
                 }
 
@@ -998,7 +998,7 @@ public class GameController : MonoBehaviour
 
                 if (PlayerPrefs.HasKey(Country + "_" + CategoryID + "_" + TourID) && PlayerPrefs.GetString(Country + "_" + CategoryID + "_" + TourID) == "passed")
                 {
-                    lettertemp.gameObject.GetComponent<Image>().sprite = alphabet[(int)word[i+splitIndex+1] - baseLetter];
+                    lettertemp.gameObject.GetComponent<Image>().sprite = alphabet[word[i+splitIndex+1] - baseLetter];
                     lettertemp.gameObject.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
                 }
 
