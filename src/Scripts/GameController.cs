@@ -289,14 +289,10 @@ public class GameController : MonoBehaviour
             }
         }
 
-        int FLAG = 0;
-
         for (int i = 0; i < outputTword.Length; i++)
         {
             if (outputTword[i] == '_' || outputTword[i] == ' ')
                 continue;
-
-            int FLAG2 = 0;
 
             // search in output
             foreach (Transform T1 in outputCanvas)
@@ -310,10 +306,7 @@ public class GameController : MonoBehaviour
                     Destroy(T1.gameObject);
                     break;
                 }
-                FLAG2++;
             }
-
-            FLAG++;
         }
 
         PlayerPrefs.SetString(Country + "_" + CategoryID + "_" + TourID + "_RemovedLetters", "removed");
@@ -865,8 +858,6 @@ public class GameController : MonoBehaviour
                 if (outputTword[i] == '_' || outputTword[i] == ' ')
                     continue;
 
-                int FLAG2 = 0;
-
                 // search in output
                 foreach (Transform T1 in outputCanvas)
                 {
@@ -879,7 +870,6 @@ public class GameController : MonoBehaviour
                         Destroy(T1.gameObject);
                         break;
                     }
-                    FLAG2++;
                 }
             }
         }
