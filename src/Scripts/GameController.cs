@@ -164,7 +164,7 @@ public class GameController : MonoBehaviour
             }
         }
 
-        placeOutPutWords(word);
+        placeOutputWords(word);
         placeInputWords(word);
 
 
@@ -260,38 +260,38 @@ public class GameController : MonoBehaviour
         }
 
         string word = catTourWord(CategoryID, TourID);
-        placeOutPutWords(word);
+        placeOutputWords(word);
         placeInputWords(word);
-        string outputTword = OutpuTword;
+        string decoys = outputWord;
 
         for (int i = 0; i < word.Length; i++)
         {
             if (word[i] == ' ')
                 continue;
 
-            for(int j=0;j<outputTword.Length;j++)
+            for(int j=0;j<decoys.Length;j++)
             {
-                if(word[i]== outputTword[j])
+                if(word[i]== decoys[j])
                 {
                     string t = string.Empty;
                     for (int k = 0; k < j; k++)
-                        t += outputTword[k];
+                        t += decoys[k];
 
                     t += '_';
 
-                    for (int k = j + 1; k < outputTword.Length; k++)
-                        t += outputTword[k];
+                    for (int k = j + 1; k < decoys.Length; k++)
+                        t += decoys[k];
 
-                    outputTword = t;
+                    decoys = t;
 
                     break;
                 }
             }
         }
 
-        for (int i = 0; i < outputTword.Length; i++)
+        for (int i = 0; i < decoys.Length; i++)
         {
-            if (outputTword[i] == '_' || outputTword[i] == ' ')
+            if (decoys[i] == '_' || decoys[i] == ' ')
                 continue;
 
             // search in output
@@ -300,7 +300,7 @@ public class GameController : MonoBehaviour
                 if (T1.gameObject.name == "deleted")
                     continue;
 
-                if (T1.gameObject.name[0] == outputTword[i])
+                if (T1.gameObject.name[0] == decoys[i])
                 {
                     T1.gameObject.name = "deleted";
                     Destroy(T1.gameObject);
@@ -317,7 +317,7 @@ public class GameController : MonoBehaviour
 
     }
 
-    private void retriveMemory()
+    private void retrieveMemory()
     {
         isOk = new bool[Category1.Length];
         for (int i = 0; i < isOk.Length; i++)
@@ -329,7 +329,7 @@ public class GameController : MonoBehaviour
     public void startCategory(int catID)
     {
          CategoryID = catID;
-         retriveMemory();
+         retrieveMemory();
          TourID = 0;
 
          for (int i = 0; i < isOk.Length; i++)
@@ -376,7 +376,7 @@ public class GameController : MonoBehaviour
         runTour(CategoryID, TourID);
     }
 
-    string OutpuTword = string.Empty;
+    string outputWord = string.Empty;
 
     public void LetterPlaced(Button button)
     {
@@ -446,7 +446,7 @@ public class GameController : MonoBehaviour
             PlayerPrefs.SetString(Country + "_" + CategoryID + "_" + TourID, "passed");
 
             placeInputWords(catTourWord(CategoryID, TourID));
-            changeOutpuTColor(new Color32(253, 196, 125, 150));
+            changeOutputColor(new Color32(253, 196, 125, 150));
 
             removeLetter.GetComponent<Button>().interactable = false;
             openLetter.GetComponent<Button>().interactable = false;
@@ -552,7 +552,7 @@ public class GameController : MonoBehaviour
             scores[CategoryID].GetComponent<Text>().text = numwords + "/15";
           
             placeInputWords(catTourWord(CategoryID, TourID));
-            changeOutpuTColor(new Color32(253, 196, 125, 150));
+            changeOutputColor(new Color32(253, 196, 125, 150));
 
             removeLetter.GetComponent<Button>().interactable = false;
             openLetter.GetComponent<Button>().interactable = false;
@@ -602,10 +602,10 @@ public class GameController : MonoBehaviour
         }
 
          placeInputWords(catTourWord(catID, tourID));
-         placeOutPutWords(catTourWord(catID,tourID));
+         placeOutputWords(catTourWord(catID,tourID));
     }
 
-    void changeOutpuTColor(Color col)
+    void changeOutputColor(Color col)
     {
         foreach(Transform transform in outputCanvas.transform)
         {
@@ -615,7 +615,7 @@ public class GameController : MonoBehaviour
 
     }
 
-    void placeOutPutWords(string word)
+    void placeOutputWords(string word)
     {
         foreach (Transform transform in outputCanvas.transform)
         {
@@ -659,7 +659,7 @@ public class GameController : MonoBehaviour
        
 
         float sizeTemp = twidht * 8 + 7 * fixedDist;
-        OutpuTword = string.Empty;
+        outputWord = string.Empty;
 
         for (int i = 0; i < 8; i++)
         {
@@ -709,7 +709,7 @@ public class GameController : MonoBehaviour
                 else
                 {
                     temp.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
-                    OutpuTword += alpha;
+                    outputWord += alpha;
                 }
 
                 string s = string.Empty;
@@ -776,7 +776,7 @@ public class GameController : MonoBehaviour
                 }
                 else
                 {
-                    OutpuTword += alpha;
+                    outputWord += alpha;
                     temp.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
                 }
 
@@ -829,33 +829,33 @@ public class GameController : MonoBehaviour
         // erase the removed
         if (PlayerPrefs.HasKey(Country + "_" + CategoryID + "_" + TourID + "_RemovedLetters") && PlayerPrefs.GetString(Country + "_" + CategoryID + "_" + TourID + "_RemovedLetters") == "removed")
         {
-            string outputTword = OutpuTword;
+            string decoys = outputWord;
 
             for (int i = 0; i < word.Length; i++)
             {
-                for (int j = 0; j < outputTword.Length; j++)
+                for (int j = 0; j < decoys.Length; j++)
                 {
-                    if (word[i] == outputTword[j])
+                    if (word[i] == decoys[j])
                     {
                         string t = string.Empty;
                         for (int k = 0; k < j; k++)
-                            t += outputTword[k];
+                            t += decoys[k];
 
                         t += '_';
 
-                        for (int k = j + 1; k < outputTword.Length; k++)
-                            t += outputTword[k];
+                        for (int k = j + 1; k < decoys.Length; k++)
+                            t += decoys[k];
 
-                        outputTword = t;
+                        decoys = t;
 
                         break;
                     }
                 }
             }
 
-            for (int i = 0; i < outputTword.Length; i++)
+            for (int i = 0; i < decoys.Length; i++)
             {
-                if (outputTword[i] == '_' || outputTword[i] == ' ')
+                if (decoys[i] == '_' || decoys[i] == ' ')
                     continue;
 
                 // search in output
@@ -864,7 +864,7 @@ public class GameController : MonoBehaviour
                     if (T1.gameObject.name == "deleted")
                         continue;
 
-                    if (T1.gameObject.name[0] == outputTword[i])
+                    if (T1.gameObject.name[0] == decoys[i])
                     {
                         T1.gameObject.name = "deleted";
                         Destroy(T1.gameObject);
