@@ -117,19 +117,19 @@ public class GameController : MonoBehaviour
         int lastValue = int.Parse(moneyText.text);
         int curValue = PlayerPrefs.GetInt(Country + "_money");
 
-        int Temp = Mathf.Abs(lastValue - curValue) / 10;
-        if (Temp < 2)
+        int step = Mathf.Abs(lastValue - curValue) / 10;
+        if (step < 2)
         {
-            Temp = Mathf.Abs(lastValue - curValue);
+            step = Mathf.Abs(lastValue - curValue);
         }
 
         if (curValue > lastValue)
         {
-            lastValue += Temp;
+            lastValue += step;
         }
         else
         {
-            lastValue -= Temp;
+            lastValue -= step;
         }
         
         moneyText.text = "" + lastValue;
@@ -172,44 +172,44 @@ public class GameController : MonoBehaviour
 
         word = corrWord(word);
 
-        int newsize = word.Length - opened.Count;
+        int closedCount = word.Length - opened.Count;
 
-        int rr = Random.Range(0, newsize);
+        int randomIndex = Random.Range(0, closedCount);
 
-        int FLAG = 0, index = -1;
+        int count = 0, index = -1;
         for (int i = 0; i < word.Length; i++)
         {
-            bool FillFlag = false;
+            bool isOpened = false;
             for (int j = 0; j < opened.Count; j++)
             {
                 if (opened[j] == i)
-                    FillFlag = true;
+                    isOpened = true;
             }
 
-            if (FillFlag)
+            if (isOpened)
                 continue;
 
-            if (FLAG == rr)
+            if (count == randomIndex)
                 index = i;
 
-            FLAG++;
+            count++;
         }
 
         // redraw the input
-        FLAG = 0;
+        count = 0;
         foreach(Transform T1 in inputCanvas)
         {
             if (T1.gameObject.name == "deleted")
                 continue;
 
-            if (FLAG == index)
+            if (count == index)
             {
                 T1.gameObject.GetComponent<Image>().sprite = alphabet[word[index] - baseLetter];
                 T1.gameObject.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
                 T1.gameObject.GetComponent<Button>().enabled = false;
                 break;
             }
-            FLAG++;
+            count++;
         }
 
         // search in output
@@ -632,20 +632,20 @@ public class GameController : MonoBehaviour
             seed = (seed * 26 + word[i]) % 10003;
         }
 
-        int misc = 0;
+        int letterCount = 0;
 
         for (int i = 0; i < word.Length; i++)
         {
             if (word[i] != ' ')
             {
-                misc++;
+                letterCount++;
                 if(!PlayerPrefs.HasKey(Country + "_" + CategoryID + "_" + TourID) || !(PlayerPrefs.GetString(Country + "_" + CategoryID + "_" + TourID) == "passed"))
                     freq[word[i] - baseLetter]++;
             }
 
         }
 
-        for (int i = 0; i < 16 - misc; i++)
+        for (int i = 0; i < 16 - letterCount; i++)
         {
             freq[seed % alphabet.Length]++;
             seed = (seed * 29 + 17) % 10003;
@@ -1034,20 +1034,20 @@ public class GameController : MonoBehaviour
 
         for (int i = 0; i < opened.Count; i++)
         {
-            int FLAG2 = 0;
+            int count = 0;
             foreach (Transform T1 in inputCanvas)
             {
                 if (T1.gameObject.name=="deleted")
                     continue;
 
-                if (FLAG2 == opened[i])
+                if (count == opened[i])
                 {
                     T1.gameObject.GetComponent<Image>().sprite = alphabet[corrWord(word)[opened[i]] - baseLetter];
                     T1.gameObject.GetComponent<Image>().color = new Color32(255, 164, 0, 255);
                     T1.gameObject.GetComponent<Button>().enabled = false;
                     break;
                 }
-                FLAG2++;
+                count++;
             }
         }
 
